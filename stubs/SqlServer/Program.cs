@@ -81,8 +81,9 @@ namespace SqlServerStub
                     Send(((MemoryStream)reply.BaseStream).ToArray());
                 }
             }
-            catch (IOException)
+            catch (Exception)
             {
+                // A broken or unreadable request ends its own connection only.
             }
             finally
             {
