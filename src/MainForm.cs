@@ -727,15 +727,15 @@ delete from dbo.hAuDbFiles where ID in (select Id from #tempx)
                     return;
                 // The tables are dropped one at a time, and the return values are not checked. An
                 // exception stops at that table, and the earlier drops are not undone.
-                var x = BLL.MSQL.DropTable("WH_HVFL_CARGO_STATUS");
-                var x2 = BLL.MSQL.DropTable("WH_VALIDATEDINVOICES");
-                var x3 = BLL.MSQL.DropTable("CINVOICES");
-                var x4 = BLL.MSQL.DropTable("CINVOICE_REFERENCE");
-                var x5 = BLL.MSQL.DropTable("FWF_LF");
-                var x6 = BLL.MSQL.DropTable("STD_SIZE_TYPES");
-                var x7 = BLL.MSQL.DropTable("SETUP_STORAGE_CELLARTIMES");
-                var x8 = BLL.MSQL.DropTable("GENCU_CANCEL_RULES");
-                var x9 = BLL.MSQL.DropTable("STD_ACTIVITY_TYPES");
+                BLL.MSQL.DropTable("WH_HVFL_CARGO_STATUS");
+                BLL.MSQL.DropTable("WH_VALIDATEDINVOICES");
+                BLL.MSQL.DropTable("CINVOICES");
+                BLL.MSQL.DropTable("CINVOICE_REFERENCE");
+                BLL.MSQL.DropTable("FWF_LF");
+                BLL.MSQL.DropTable("STD_SIZE_TYPES");
+                BLL.MSQL.DropTable("SETUP_STORAGE_CELLARTIMES");
+                BLL.MSQL.DropTable("GENCU_CANCEL_RULES");
+                BLL.MSQL.DropTable("STD_ACTIVITY_TYPES");
                 //------------------------------
             }
             catch (Exception ex)
