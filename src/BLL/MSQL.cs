@@ -112,7 +112,7 @@ namespace ElnoLix.BLL
             }
             catch (Exception ex)
             {
-                DialogResult mmm = MessageBox.Show(ex.Message);
+                DialogResult result = MessageBox.Show(ex.Message);
                 return false;
             }
         }
@@ -140,7 +140,7 @@ namespace ElnoLix.BLL
             }
             catch (Exception ex)
             {
-                DialogResult mmm = MessageBox.Show(ex.Message);
+                DialogResult result = MessageBox.Show(ex.Message);
                 return res;
             }
         }
@@ -168,7 +168,7 @@ namespace ElnoLix.BLL
             }
             catch (Exception ex)
             {
-                DialogResult mmm = MessageBox.Show(ex.Message);
+                DialogResult result = MessageBox.Show(ex.Message);
                 return res;
             }
         }
@@ -196,7 +196,7 @@ namespace ElnoLix.BLL
             }
             catch (Exception ex)
             {
-                DialogResult mmm = MessageBox.Show(ex.Message);
+                DialogResult result = MessageBox.Show(ex.Message);
                 return list;
             }
         }
