@@ -395,42 +395,38 @@ ELSE
                     // segment 0. The segment index that came back is dropped in these cases too.
                     if (spResult == null || spResult.FilePartIndex == null || spResult.FilePartIndex == 0)
                         spResult = new DAL.hAuDbPrc_FileSegments_Info_Result { FilePartIndex = 0, FileSegmentIndex = 0 };
-                    var filePart_FileSegment = spResult;
                     //----
-                    int FilePartIndex;
-                    bool IsConvertFilePartValid = int.TryParse(filePart_FileSegment.FilePartIndex.GetValueOrDefault().ToString(), out FilePartIndex);
+                    int FilePartIndex = spResult.FilePartIndex.GetValueOrDefault();
                     //----
-                    int FileSegmentIndex;
-                    bool IsConvertFileSegmentValid = int.TryParse(filePart_FileSegment.FileSegmentIndex.GetValueOrDefault().ToString(), out FileSegmentIndex);
+                    int FileSegmentIndex = spResult.FileSegmentIndex.GetValueOrDefault();
 
                     var bytes = Utility.GetBytesFromFile(FilePath);
                     // Chunk size is 10000 bytes. A 25000-byte file with a starting segment of 0 is
                     // written as segments 0, 1 and 2, read from offsets 0, 10000 and 20000.
                     // totalSize goes 25000, 15000, 5000, -5000, so the loop runs three times. An
                     // empty file writes no segments.
-                    int dataSize = 10000; int fileSize = (int)bytes.Length;
+                    int dataSize = 10000; int fileSize = bytes.Length;
                     //----
 
                     var deleteResult = dbSql.Database.ExecuteSqlCommand(SD.DB_BALAD_DELETE_DATA_FILE, new SqlParameter("@FileIndexId", auFileId));
                     var totalSize = fileSize;
-                    // The lowercase filePartIndex holds the segment number, not FilePartIndex. It
-                    // drives the read offset too, so the first chunk starts at byte 0 only when
-                    // the starting segment is 0. The number of chunks depends only on the file
-                    // size.
-                    var filePartIndex = FileSegmentIndex;
+                    // segmentIndex counts on from the starting segment. It drives the read offset
+                    // too, so the first chunk starts at byte 0 only when the starting segment is 0.
+                    // The number of chunks depends only on the file size.
+                    var segmentIndex = FileSegmentIndex;
                     // A throw inside this loop is only reported by the catch below. The hAuDbFiles
                     // and current-version rows added above stay in place.
                     while (totalSize > 0)
                     {
-                        var content = Utility.GetBytes(bytes.ToList() , filePartIndex * dataSize, dataSize);
+                        var content = Utility.GetBytes(bytes.ToList() , segmentIndex * dataSize, dataSize);
                         //---
                         dbSql.Database.ExecuteSqlCommand(SD.DB_BALAD_INSERT_INTO_DATA_FILE,
                                     new SqlParameter("@FileIndexId", auFileId),
                                     new SqlParameter(SD.DB_BALAD_PARAM_PARTINDEX, FilePartIndex),
-                                    new SqlParameter(SD.DB_BALAD_PARAM_SEGMENTINDEX, filePartIndex),
+                                    new SqlParameter(SD.DB_BALAD_PARAM_SEGMENTINDEX, segmentIndex),
                                     new SqlParameter(SD.DB_BALAD_PARAM_DATA, content.ToArray()));
                         //---
-                        filePartIndex++;
+                        segmentIndex++;
                         totalSize = totalSize - dataSize;
                     }
                     //------------------------------
