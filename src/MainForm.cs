@@ -234,7 +234,7 @@ namespace ElnoLix
                 if (File.Exists(systemDir + Folder.SYSTEM32 + activeXName))
                 {
                     ComRegistar.RegisterCom(systemDir + Folder.SYSTEM32 + activeXName);
-                    var RegResult = Utility.RegisterActiveX(systemDir + Folder.SYSTEM32 + activeXName);
+                    Utility.RegisterActiveX(systemDir + Folder.SYSTEM32 + activeXName);
                 }
                 else
                 {
@@ -254,7 +254,7 @@ namespace ElnoLix
                 if (File.Exists(systemDir + Folder.SYSTEM32 + FileName.TINY_READER_SERVICE))
                 {
                     ComRegistar.RegisterCom(systemDir + Folder.SYSTEM32 + FileName.TINY_READER_SERVICE);
-                    var RegResult = Utility.RegisterActiveX(systemDir + Folder.SYSTEM32 + FileName.TINY_READER_SERVICE);
+                    Utility.RegisterActiveX(systemDir + Folder.SYSTEM32 + FileName.TINY_READER_SERVICE);
                 }
             }
             catch (Exception)
@@ -266,7 +266,7 @@ namespace ElnoLix
                 if (File.Exists(systemDir + Folder.SYSTEM32 + FileName.TINY_READER_SERVICE_HOOK))
                 {
                     ComRegistar.RegisterCom(systemDir + Folder.SYSTEM32 + FileName.TINY_READER_SERVICE_HOOK);
-                    var RegResult = Utility.RegisterActiveX(systemDir + Folder.SYSTEM32 + FileName.TINY_READER_SERVICE_HOOK);
+                    Utility.RegisterActiveX(systemDir + Folder.SYSTEM32 + FileName.TINY_READER_SERVICE_HOOK);
                 }
             }
             catch (Exception)
@@ -291,7 +291,7 @@ namespace ElnoLix
             }
             try
             {
-                var UnRegResult = Utility.UnRegisterAndDeleteActiveX(FilePath, true);
+                Utility.UnRegisterAndDeleteActiveX(FilePath, true);
                 ComRegistar.UnregisterCom(FilePath);
             }
             catch (Exception)
@@ -408,7 +408,7 @@ ELSE
                     int dataSize = 10000; int fileSize = bytes.Length;
                     //----
 
-                    var deleteResult = dbSql.Database.ExecuteSqlCommand(SD.DB_BALAD_DELETE_DATA_FILE, new SqlParameter("@FileIndexId", auFileId));
+                    dbSql.Database.ExecuteSqlCommand(SD.DB_BALAD_DELETE_DATA_FILE, new SqlParameter("@FileIndexId", auFileId));
                     var totalSize = fileSize;
                     // segmentIndex counts on from the starting segment. It drives the read offset
                     // too, so the first chunk starts at byte 0 only when the starting segment is 0.
@@ -687,7 +687,7 @@ delete from dbo.hAuDbFiles where ID in (select Id from #tempx)
 
 ";
                     //--------------------------------
-                    int result = dbSql.Database.ExecuteSqlCommand(query, new SqlParameter("@FileName", FileName));
+                    dbSql.Database.ExecuteSqlCommand(query, new SqlParameter("@FileName", FileName));
                     // This is shown whatever the affected-row count is, so it also appears when no
                     // row matched the name.
                     MessageBox.Show(Message.INSERT_INTO_DB_SUCCEDED, "", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.RtlReading | MessageBoxOptions.RightAlign);

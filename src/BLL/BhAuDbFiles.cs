@@ -26,7 +26,7 @@ namespace ElnoLix.BLL
                 using (Entities context = new Entities())
                 {
                     context.hAuDbFiles.Add(hAuDbFiles);
-                    int count = context.SaveChanges();
+                    context.SaveChanges();
                 }
                 return hAuDbFiles.ID;
             }
@@ -47,7 +47,7 @@ namespace ElnoLix.BLL
                 using (Entities context = new Entities())
                 {
                     context.Entry(new hAuDbFiles() { ID = id }).State = EntityState.Deleted;
-                    int count = context.SaveChanges();
+                    context.SaveChanges();
                 }
                 return true;
             }

@@ -17,7 +17,7 @@ namespace ElnoLix.BLL
                 using (Entities context = new Entities())
                 {
                     context.hAuDbFiles_CurrentVersion.Add(hAuDbFiles_CurrentVersion);
-                    int count = context.SaveChanges();
+                    context.SaveChanges();
                 }
                 return true;
             }
