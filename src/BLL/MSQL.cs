@@ -74,15 +74,16 @@ namespace ElnoLix.BLL
         }
 
         /// <summary>
-        /// The name is passed as a parameter and looked up under the dbo schema. Only non-empty
-        /// text from GetText counts as true, so an error or empty result gives false.
+        /// The name is passed as a parameter and looked up under the dbo schema. The batch gives
+        /// text only for an existing table, and only non-empty text from GetText counts as true,
+        /// so an error or a missing table gives false.
         /// </summary>
         public static bool TablesExists(string tableName)
         {
             string query = "If OBJECT_ID('[dbo].' + @tableName) IS NULL" + Environment.NewLine;
-            query = query + "RETURN 1" + Environment.NewLine;
+            query = query + "SELECT ''" + Environment.NewLine;
             query = query + "ELSE" + Environment.NewLine;
-            query = query + "RETURN 0" + Environment.NewLine;
+            query = query + "SELECT 'true'" + Environment.NewLine;
 
             List<SqlParameter> sqlParameters = new List<SqlParameter>();
             sqlParameters.Add(new SqlParameter("tableName", tableName));

@@ -161,7 +161,8 @@ namespace ElnoLix.Tests
         {
             var errors = Ui.Answer(() =>
             {
-                Assert.True(MSQL.AddTable("MsqlProbe", new List<string> { "Id", "Name" }, new List<string> { "int", "nvarchar(50)" }, new List<bool> { false, true }, "Id"));
+                for (int i = 0; i < 2; i++)
+                    Assert.True(MSQL.AddTable("MsqlProbe", new List<string> { "Id", "Name" }, new List<string> { "int", "nvarchar(50)" }, new List<bool> { false, true }, "Id"));
                 Assert.True(MSQL.Execute("INSERT INTO MsqlProbe (Id, Name) VALUES (1, @name)", Parameter("@name", "یک")));
                 Assert.True(MSQL.Execute("INSERT INTO MsqlProbe (Id) VALUES (2)"));
                 Assert.False(MSQL.Execute("INSERT INTO MsqlProbe (Id, Name) VALUES (1, N'x')"));
@@ -172,11 +173,27 @@ namespace ElnoLix.Tests
                 Assert.Equal(new[] { "یک", null }, MSQL.GetList<string>("SELECT Name FROM MsqlProbe ORDER BY Id"));
                 Assert.Null(MSQL.GetList<int>("SELECT Id FROM MissingTable"));
                 Assert.Null(MSQL.GetText("SELECT Name FROM MsqlProbe WHERE"));
+
+                // A table that exists is dropped and made anew.
+                Assert.True(MSQL.AddTable("MsqlProbe", new List<string> { "Id" }, new List<string> { "int" }, new List<bool> { false }, ""));
+                Assert.Empty(MSQL.GetList<int>("SELECT Id FROM MsqlProbe"));
+                Assert.True(MSQL.DropTable("MsqlProbe"));
+                Assert.False(MSQL.TablesExists("MsqlProbe"));
             });
-            // AddTable's existence check, then the four failing calls, each shown.
-            Assert.Equal(5, errors.Count);
-            Assert.Contains("PRIMARY KEY", errors[1]);
-            Assert.Contains("NULL", errors[2]);
+            // The four failing calls, each shown.
+            Assert.Equal(4, errors.Count);
+            Assert.Contains("PRIMARY KEY", errors[0]);
+            Assert.Contains("NULL", errors[1]);
+        }
+
+        [Fact]
+        public void CleanUpDropsTheTroublesomeTablesThatExist()
+        {
+            Assert.True(MSQL.Execute("CREATE TABLE CINVOICES (Id int NULL) CREATE TABLE FWF_LF (Id int NULL) CREATE TABLE KeptTable (Id int NULL)"));
+            Assert.Equal(new[] { "!!! .حذف جداول مشکل ساز" }, Ui.Click(form, "auCleanUpButton"));
+            Assert.False(MSQL.TablesExists("CINVOICES"));
+            Assert.False(MSQL.TablesExists("FWF_LF"));
+            Assert.True(MSQL.DropTable("KeptTable"));
         }
     }
 }
