@@ -327,6 +327,7 @@ namespace ElnoLix
             {
                 HAULocation = string.Empty;
             }
+            int auFileId = 0;
             try
             {
                 string FilePath = filePath + Folder.SYSTEM32 + fileName;
@@ -339,7 +340,7 @@ namespace ElnoLix
                     var result = MessageBox.Show(Message.FILE_NOT_EXIST + Environment.NewLine + _fileAddess + Environment.NewLine + Message.ADD_SHADOW_SERVER_INFO);
                     return false;
                 }
-                int auFileId = BhAuDbFiles.Insert(fileName, fileNote, HAULocation, fileSchemaId, fileTypeid);
+                auFileId = BhAuDbFiles.Insert(fileName, fileNote, HAULocation, fileSchemaId, fileTypeid);
                 // An id of 0 is how the insert reports failure. In that case nothing has been
                 // written yet.
                 if (auFileId == 0)
@@ -414,8 +415,8 @@ ELSE
                     // too, so the first chunk starts at byte 0 only when the starting segment is 0.
                     // The number of chunks depends only on the file size.
                     var segmentIndex = FileSegmentIndex;
-                    // A throw inside this loop is only reported by the catch below. The hAuDbFiles
-                    // and current-version rows added above stay in place.
+                    // A throw inside this loop goes to the catch below, which removes the file
+                    // again with its current-version row and the segments written so far.
                     while (totalSize > 0)
                     {
                         var content = Utility.GetBytes(bytes.ToList() , segmentIndex * dataSize, dataSize);
@@ -439,6 +440,10 @@ ELSE
             catch (Exception ex)
             {
                 var result = MessageBox.Show(ex.Message);
+                // A file row whose segments could not all be written would be a truncated current
+                // version, so it goes again, after its segments and its current-version row.
+                if (auFileId != 0 && MSQL.Execute(SD.DB_BALAD_DELETE_DATA_FILE + " DELETE FROM dbo.hAuDbFiles_CurrentVersion WHERE FileId = @FileIndexId", new List<SqlParameter> { new SqlParameter("@FileIndexId", auFileId) }))
+                    BhAuDbFiles.Delete(auFileId);
                 return false;
             }
         }

@@ -157,6 +157,27 @@ namespace ElnoLix.Tests
         }
 
         [Fact]
+        public void AnInsertThatFailsPartwayLeavesNoFileBehind()
+        {
+            string segments = "DROP TABLE hAuDbFileSegments CREATE TABLE hAuDbFileSegments (FileId int NOT NULL, FilePartIndex int NOT NULL, FileSegmentIndex int NOT NULL, FileData varbinary(max) NOT NULL, CONSTRAINT PK_hAuDbFileSegments PRIMARY KEY (FileId, FilePartIndex{0}))";
+            // With a key on the part alone, the second segment breaks it.
+            Assert.True(MSQL.Execute(string.Format(segments, "")));
+            try
+            {
+                var texts = Ui.Click(form, "insertTinyToDbButton");
+                Assert.Contains("PRIMARY KEY", texts[1]);
+                Assert.Equal(Message.INSERT_INTO_DB_FAILED, texts.Last());
+            }
+            finally
+            {
+                Assert.True(MSQL.Execute(string.Format(segments, ", FileSegmentIndex")));
+            }
+            Assert.Empty(MSQL.GetList<int>("SELECT ID FROM hAuDbFiles"));
+            Assert.Empty(MSQL.GetList<int>("SELECT FileId FROM hAuDbFiles_CurrentVersion"));
+            Assert.Empty(MSQL.GetList<int>("SELECT FileId FROM hAuDbFileSegments"));
+        }
+
+        [Fact]
         public void MsqlCallsCreateWriteAndReadATable()
         {
             var errors = Ui.Answer(() =>
