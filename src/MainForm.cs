@@ -234,7 +234,11 @@ namespace ElnoLix
                 if (File.Exists(systemDir + Folder.SYSTEM32 + activeXName))
                 {
                     ComRegistar.RegisterCom(systemDir + Folder.SYSTEM32 + activeXName);
-                    Utility.RegisterActiveX(systemDir + Folder.SYSTEM32 + activeXName);
+                    if (!Utility.RegisterActiveX(systemDir + Folder.SYSTEM32 + activeXName))
+                    {
+                        var result = MessageBoxRTL.Show(Message.ACTIVEX_REGISTER_SYSTEM_FILE_ERROR + Environment.NewLine + systemDir + Environment.NewLine + Message.SYSTEM_FILE_ERROR_SOLUTION);
+                        return false;
+                    }
                 }
                 else
                 {
@@ -577,6 +581,7 @@ ELSE
                                 var result = MessageBox.Show(Message.INSERT_INTO_DB_FAILED, "", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.RtlReading | MessageBoxOptions.RightAlign);
                             }
                         }
+                        openFile.Dispose();
                     }
                 }
                 else
@@ -647,9 +652,11 @@ ELSE
                             {
                                 FileName = openFile.SafeFileName;
                             }
+                            openFile.Dispose();
                         }
                         else
                         {
+                            openFile.Dispose();
                             return;
                         }
                     }
