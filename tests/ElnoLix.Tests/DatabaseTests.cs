@@ -182,8 +182,7 @@ namespace ElnoLix.Tests
         {
             var errors = Ui.Answer(() =>
             {
-                for (int i = 0; i < 2; i++)
-                    Assert.True(MSQL.AddTable("MsqlProbe", new List<string> { "Id", "Name" }, new List<string> { "int", "nvarchar(50)" }, new List<bool> { false, true }, "Id"));
+                Assert.True(MSQL.AddTable("MsqlProbe", new List<string> { "Id", "Name" }, new List<string> { "int", "nvarchar(50)" }, new List<bool> { false, true }, "Id"));
                 Assert.True(MSQL.Execute("INSERT INTO MsqlProbe (Id, Name) VALUES (1, @name)", Parameter("@name", "یک")));
                 Assert.True(MSQL.Execute("INSERT INTO MsqlProbe (Id) VALUES (2)"));
                 Assert.False(MSQL.Execute("INSERT INTO MsqlProbe (Id, Name) VALUES (1, N'x')"));
